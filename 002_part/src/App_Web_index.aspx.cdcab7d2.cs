@@ -1,0 +1,177 @@
+public class _Index : global::System.Web.UI.Page, global::System.Web.SessionState.IRequiresSessionState {
+    
+    /// <summary>
+    /// These static fields are shared by every request in the application.
+    /// </summary>
+    public static string title;
+    
+    public static string Ttitle;
+    
+    public static string addtime;
+    
+    public static string allTitle;
+    
+    public static string allContent;
+    
+    public static string allKeyword;
+    
+    public static string htmlcontent;
+    
+    public static string templatename;
+    
+    private DBClass p = new DBClass();
+    
+    public static int aboutlength;
+    
+    public static int newsid;
+    
+    public static int newsnum;
+    
+    public static string listcontent1;
+    
+    public static string listcontent2;
+    
+    public static string listcontent3;
+    
+    public static string listcontent4;
+    
+    public static string fileurl;
+    
+    public static int timei = 5;
+    
+    public _Index() {
+    }
+    
+    protected global::System.Web.Profile.DefaultProfile Profile {
+        get {
+            return ((global::System.Web.Profile.DefaultProfile)(this.Context.Profile));
+        }
+    }
+    
+    protected global::System.Web.HttpApplication ApplicationInstance {
+        get {
+            return this.Context.ApplicationInstance;
+        }
+    }
+    
+    protected void Page_Load(object sender, System.EventArgs e) {
+        this.EnableViewState = false;
+        htmlbind();
+    }
+    
+    public void htmlbind() {
+        templatename = "template";
+        string url = ("/" + (templatename + "/default.html"));
+        htmlcontent = ReadSitePage(url);
+        GetHtml getcontent = new GetHtml();
+        htmlcontent = getcontent.GetHtmlContent(htmlcontent);
+        //替换title
+        if ((htmlcontent.IndexOf("<title>") > 0)) {
+            int t = htmlcontent.IndexOf("<title");
+            int tc = (htmlcontent.IndexOf(">", t) + 1);
+            listcontent1 = htmlcontent.Substring(tc, (htmlcontent.IndexOf("</title>", tc) - tc));
+            listcontent2 = " ";
+            // tr runs from "<title" through "</title>", and the +8 covers the 8 characters of
+            // "</title>".
+            string tr = htmlcontent.Substring(t, ((htmlcontent.IndexOf("</title>", t) + 8) 
+                            - t));
+            string sql = "select * from basicinfo where id=1";
+            System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
+            // Rows[0] throws when basicinfo holds no row with id 1.
+            listcontent2 = ds.Tables["sql"].Rows[0]["title"].ToString();
+            htmlcontent = htmlcontent.Replace(tr, ("<title>" + (listcontent2 + "</title>")));
+        }
+        //替换keywords
+        if ((htmlcontent.IndexOf("<meta name=\"keywords\"") > 0)) {
+            int t = htmlcontent.IndexOf("<meta name=\"keywords");
+            int tc = (htmlcontent.IndexOf(">", t) + 1);
+            listcontent1 = htmlcontent.Substring(t, (tc - t));
+            string sql = "select * from basicinfo where id=1";
+            System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
+            string keys = ds.Tables["sql"].Rows[0]["keywords"].ToString();
+            // Stored keywords go in front of any text already in the content attribute.
+            listcontent2 = listcontent1.Replace("content=\"", ("content=\"" + keys));
+            htmlcontent = (htmlcontent.Replace(listcontent1, listcontent2) + "....");
+        }
+        //替换discription
+        if ((htmlcontent.IndexOf("<meta name=\"description\"") > 0)) {
+            int t = htmlcontent.IndexOf("<meta name=\"description");
+            int tc = (htmlcontent.IndexOf(">", t) + 1);
+            listcontent1 = htmlcontent.Substring(t, (tc - t));
+            string sql = "select * from basicinfo where id=1";
+            System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
+            string dis = ds.Tables["sql"].Rows[0]["discription"].ToString();
+            listcontent2 = listcontent1.Replace("content=\"", ("content=\"" + dis));
+            htmlcontent = (htmlcontent.Replace(listcontent1, listcontent2) + "....");
+        }
+        //修改所有链接
+        if ((htmlcontent.IndexOf("file=\"") > 0)) {
+            // This runs once, before inlining, so file="head.html" becomes
+            // file="/template/head.html", a site-rooted path for MapPath. Fragments inlined later
+            // keep their file values unprefixed.
+            htmlcontent = htmlcontent.Replace("file=\"", "file=\"/template/");
+        }
+        //替换include内容
+        for (int t = 0; (t < 5); t = (t + 1)) {
+            if ((htmlcontent.IndexOf("<include") > 0)) {
+                int tc = htmlcontent.IndexOf("<include");
+                int tcc = (htmlcontent.IndexOf(">", tc) + 1);
+                listcontent1 = htmlcontent.Substring(tcc, (htmlcontent.IndexOf("</include>", tcc) - tcc));
+                listcontent2 = " ";
+                // The +10 covers the 10 characters of "</include>".
+                string tr = htmlcontent.Substring(tc, ((htmlcontent.IndexOf("</include>", tcc) 
+                                + 10) 
+                                - tc));
+                // Without a file attribute, fileurl keeps its value from the previous pass or
+                // request, since the field is static.
+                if ((tr.IndexOf("file=\"") > 0)) {
+                    int trc = tr.IndexOf("file=\"");
+                    // The +6 skips the 6 characters of file=" so only the path is kept.
+                    fileurl = tr.Substring((trc + 6), (tr.IndexOf("\"", (trc + 6)) - (trc + 6)));
+                }
+                string include = ReadSitePage(fileurl);
+                GetHtml getinclude = new GetHtml();
+                include = getinclude.GetHtmlContent(include);
+                htmlcontent = htmlcontent.Replace(tr, include);
+            }
+        }
+    }
+    
+    private static string GetContent(string page, string type) {
+        int start = page.IndexOf("<div id=\"page-content\">", 0);
+        int end = 0;
+        end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
+        int lenth = (end - start);
+        if ((lenth < 0)) {
+            lenth = -lenth;
+        }
+        string content = page.Substring(start, lenth);
+        return content;
+    }
+    
+    private string ReadSitePage(string path) {
+        return System.IO.File.ReadAllText(this.Server.MapPath(path), System.Text.Encoding.UTF8);
+    }
+    
+    private static string GetPage(string url) {
+        System.Net.HttpWebRequest httpRequest = ((System.Net.HttpWebRequest)(System.Net.WebRequest.Create(url)));
+        System.Net.HttpWebResponse httpResponse = ((System.Net.HttpWebResponse)(httpRequest.GetResponse()));
+        System.IO.Stream stream = httpResponse.GetResponseStream();
+        // The response is always decoded as UTF-8, whatever charset the server sends.
+        System.IO.StreamReader dypage = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
+        string pstr = dypage.ReadToEnd();
+        dypage.Close();
+        httpResponse.Close();
+        return pstr;
+    }
+    
+    public string GetNewContent(string htmlStr) {
+        string strOutput = htmlStr;
+        //删除所有HTML标记
+        System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex("<[^>]*[>]?", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+        if (regex.IsMatch(strOutput)) {
+            strOutput = regex.Replace(strOutput, "");
+        }
+        return strOutput;
+    }
+}

@@ -1,0 +1,175 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
+using System.Text.RegularExpressions;
+using System.Text;
+using System.IO;
+using System.Net;
+
+public partial class _Index : System.Web.UI.Page
+{
+    public static string title;
+    public static string Ttitle;
+    public static string addtime;
+    public static string allTitle;
+    public static string allContent;
+    public static string allKeyword;
+    public static string topcontent;
+    public static string footcontent;
+    public static int timei=5;
+    public static string htmlcontent;
+    public static string templatename;
+    public static int aboutlength;
+
+    public static int newsid;
+    public static int newsnum;
+    public static string listcontent1;
+    public static string listcontent2;
+    public static string listcontent3;
+    public static string listcontent4;
+    public static string fileurl;
+
+    DBClass p = new DBClass();         //实例化
+//============================================================================================基本配置====================================================================================================
+    //公共设置
+    protected void Page_Init(object sender, EventArgs e)
+    {
+        string sqltitle = "select * from basicinfo where id=1";
+        DataSet ds = DBClass.GetTableData(sqltitle, "sql");
+        allTitle = ds.Tables["sql"].Rows[0]["title"].ToString();
+        allContent = ds.Tables["sql"].Rows[0]["discription"].ToString();
+        allKeyword = ds.Tables["sql"].Rows[0]["keywords"].ToString();
+    }
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        this.EnableViewState = false;
+        htmlbind();
+    }
+    public void htmlbind()
+    {
+        templatename = "template";
+        string siteurl = System.Web.HttpContext.Current.Request.Url.ToString().Replace(System.Web.HttpContext.Current.Request.Url.PathAndQuery.ToString(), "");
+        string host = siteurl + "/" + templatename + "/alist.html";
+        if (Request.QueryString["sid"] != null && Request.QueryString["sid"].ToString() != "")
+        {
+            string templatehost = siteurl + "/" + templatename + "/" + Request.QueryString["sid"].ToString() + ".html";
+            Uri templateuri;
+            if (Uri.TryCreate(templatehost, UriKind.Absolute, out templateuri) && IsTemplatePage(templateuri, "/" + templatename + "/"))
+            {
+                host = templatehost;
+            }
+        }
+        htmlcontent = GetPage(host);//获取网页
+        GetHtml gethtml = new GetHtml();
+        htmlcontent = gethtml.GetHtmlContent(htmlcontent);
+        //替换标签
+        if (htmlcontent.IndexOf("<meta name=\"description\"") > 0)
+        {
+            int startindex = htmlcontent.IndexOf("<meta name=\"description");
+            int endindex = htmlcontent.IndexOf(">", startindex) + 1;
+            listcontent1 = htmlcontent.Substring(startindex, endindex - startindex);
+
+            string sqltitle = "select * from basicinfo where id=1";
+            DataSet ds = DBClass.GetTableData(sqltitle, "sql");
+            string alldis = ds.Tables["sql"].Rows[0]["discription"].ToString();
+
+            listcontent2 = listcontent1.Replace("content=\"", "content=\"" + alldis);
+            htmlcontent = htmlcontent.Replace(listcontent1, listcontent2) + "....";
+        }
+        //文件包含
+        for (int i = 0; i < 5; i++)
+        {
+            if (htmlcontent.IndexOf("<include") > 0)
+            {
+                int indstart = htmlcontent.IndexOf("<include");
+                int indend = htmlcontent.IndexOf(">", indstart) + 1;
+                listcontent1 = htmlcontent.Substring(indend, htmlcontent.IndexOf("</include>", indend) - indend);
+                listcontent2 = " ";
+
+                listcontent3 = htmlcontent.Substring(indstart, htmlcontent.IndexOf("</include>", indend) + 10 - indstart);
+                //获取file
+                if (listcontent3.IndexOf("file=\"") > 0)
+                {
+                    int file1 = listcontent3.IndexOf("file=\"");
+                    fileurl = listcontent3.Substring(file1 + 6, listcontent3.IndexOf("\"", file1 + 6) - (file1 + 6));
+                }
+                string includehost = siteurl + fileurl;//组合包含文件名
+                string includecontent = GetPage(includehost);//获取包含的内容
+                GetHtml includegethtml = new GetHtml();
+                includecontent = includegethtml.GetHtmlContent(includecontent);
+
+                htmlcontent = htmlcontent.Replace( listcontent3,includecontent);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 获取指定文章内容
+    /// </summary>
+    static string GetContent(string page, string type)
+    {
+        int every = page.IndexOf("<div id=\"page-content\">", 0);
+
+        int a = 0;
+
+        a = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
+
+        int i = a - every;
+
+        if (i < 0)
+        {
+            i = -i;
+        }
+
+        string htmldig = page.Substring(every, i);
+
+
+        return htmldig;
+    }
+
+
+    /// <summary>
+    /// 判断地址是否为模板目录下的html页面
+    /// </summary>
+    private static bool IsTemplatePage(Uri page, string basePath)
+    {
+        string path = Uri.UnescapeDataString(page.AbsolutePath).Replace('\\', '/');
+        return page.Query.Length == 0 && page.Fragment.Length == 0
+            && path.StartsWith(basePath, StringComparison.OrdinalIgnoreCase)
+            && path.EndsWith(".html", StringComparison.OrdinalIgnoreCase)
+            && path.IndexOf("/../") < 0 && path.IndexOf("/./") < 0;
+    }
+
+    /// <summary>
+    /// 获取指定url的页面内容
+    /// </summary>
+    static string GetPage(string url)
+    {
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+        HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+        Stream stream = response.GetResponseStream();
+        StreamReader sr = new StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
+        string str = sr.ReadToEnd();
+        sr.Close();
+        response.Close();
+
+        return str;
+    }
+    public string GetNewContent(string htmlStr)
+    {
+        string htmlStr2 = htmlStr;
+
+        Regex regex = new Regex("<[^>]*[>]?", RegexOptions.IgnoreCase);
+
+        if (regex.IsMatch(htmlStr2))
+        {
+            htmlStr2 = regex.Replace(htmlStr2, "");
+        }
+        return htmlStr2;
+    }
+}

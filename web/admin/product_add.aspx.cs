@@ -161,7 +161,7 @@ public partial class admin_addbook : System.Web.UI.Page
             // is refused.
             if (fileType == "bmp" || fileType == "jpg" || fileType == "gif" || fileType == "JPG" || fileType == "BMP" || fileType == "GIF" || fileType == "png" || fileType == "PNG")
             {
-                FileUpload1.SaveAs(Server.MapPath(@"\UpImg") + @"\" + data + "." + fileType);
+                FileUpload1.SaveAs(Server.MapPath("/UpImg") + "/" + data + "." + fileType);
                 // Stored path is relative to the site root, with no leading slash.
                 txtProImg.Text = "UpImg/" + data + "." + fileType;
 

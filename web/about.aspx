@@ -1,0 +1,1 @@
+<%@ Page Language="C#" CodeFile="about.aspx.cs" Inherits="_Index" %><%= htmlcontent %>

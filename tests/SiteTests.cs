@@ -1,13 +1,12 @@
-// Talks HTTP to the site that ./start runs on 127.0.0.1:8080. The pages keep their output in
-// static fields, so the tests run one at a time.
+// Talks HTTP to the site that ./start runs on 127.0.0.1:8080.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
 using Xunit;
-
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class SiteTests
 {
@@ -17,6 +16,13 @@ public class SiteTests
     };
 
     private string Get(string url) => client.GetStringAsync(url).Result;
+
+    // Separate visitors at once: without a session cookie the site doesn't queue their requests.
+    private string[] GetAtOnce(params string[] urls)
+    {
+        var visitors = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = client.BaseAddress };
+        return Task.WhenAll(urls.Select(url => visitors.GetStringAsync(url))).Result;
+    }
 
     // Posts the page's form as a browser does: its hidden fields (__VIEWSTATE, __EVENTVALIDATION)
     // with the given fields and file.
@@ -66,6 +72,12 @@ public class SiteTests
         Assert.Contains("<div class=\"product\"><h3>", html);
         Assert.DoesNotContain("<include", html);
         Assert.DoesNotContain("<list", html);
+
+        foreach (string page in GetAtOnce(Enumerable.Repeat("", 10).ToArray()))
+        {
+            Assert.Contains("<title>Showcase</title>", page);
+            Assert.DoesNotContain("<include", page);
+        }
     }
 
     [Fact]
@@ -76,6 +88,15 @@ public class SiteTests
         Assert.Contains("<meta name=\"description\" content=\"Our products\">", html);
         Assert.Contains("<a href=\"about.aspx\">About us</a>", html);
         Assert.Contains("<title>Lamps</title>", Get("about.aspx?sid=lamps"));
+
+        string[] pages = GetAtOnce(Enumerable.Range(0, 10).Select(i => i % 2 == 0 ? "about.aspx" : "about.aspx?sid=lamps").ToArray());
+        for (int i = 0; i < pages.Length; i++)
+            Assert.Contains(i % 2 == 0 ? "We make lamps and chairs." : "<title>Lamps</title>", pages[i]);
+
+        // A site name that visitors resolve and the server may not: the page reads its templates from itself.
+        var request = new HttpRequestMessage(HttpMethod.Get, "about.aspx");
+        request.Headers.Host = "showcase.test";
+        Assert.Contains("We make lamps and chairs.", Body(client.SendAsync(request).Result));
     }
 
     [Fact]

@@ -16,23 +16,23 @@ public partial class _Index : System.Web.UI.Page
     public static string title;
     public static string Ttitle;
     public static string addtime;
-    public static string allTitle;
-    public static string allContent;
-    public static string allKeyword;
+    public string allTitle;
+    public string allContent;
+    public string allKeyword;
     public static string topcontent;
     public static string footcontent;
     public static int timei=5;
-    public static string htmlcontent;
-    public static string templatename;
+    public string htmlcontent;
+    public string templatename;
     public static int aboutlength;
 
     public static int newsid;
     public static int newsnum;
-    public static string listcontent1;
-    public static string listcontent2;
-    public static string listcontent3;
+    public string listcontent1;
+    public string listcontent2;
+    public string listcontent3;
     public static string listcontent4;
-    public static string fileurl;
+    public string fileurl;
 
     DBClass p = new DBClass();         //实例化
 //============================================================================================基本配置====================================================================================================
@@ -53,7 +53,8 @@ public partial class _Index : System.Web.UI.Page
     public void htmlbind()
     {
         templatename = "template";
-        string siteurl = System.Web.HttpContext.Current.Request.Url.ToString().Replace(System.Web.HttpContext.Current.Request.Url.PathAndQuery.ToString(), "");
+        // The site's own address and port, not the Host header that the request names.
+        string siteurl = new UriBuilder(Request.Url.Scheme, Request.ServerVariables["LOCAL_ADDR"], Request.Url.Port).Uri.GetLeftPart(UriPartial.Authority);
         string host = siteurl + "/" + templatename + "/alist.html";
         if (Request.QueryString["sid"] != null && Request.QueryString["sid"].ToString() != "")
         {
@@ -79,7 +80,7 @@ public partial class _Index : System.Web.UI.Page
             string alldis = ds.Tables["sql"].Rows[0]["discription"].ToString();
 
             listcontent2 = listcontent1.Replace("content=\"", "content=\"" + alldis);
-            htmlcontent = htmlcontent.Replace(listcontent1, listcontent2) + "....";
+            htmlcontent = htmlcontent.Replace(listcontent1, listcontent2);
         }
         //文件包含
         for (int i = 0; i < 5; i++)

@@ -15,9 +15,9 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
     
     public static string allKeyword;
     
-    public static string htmlcontent;
+    public string htmlcontent;
     
-    public static string templatename;
+    public string templatename;
     
     private DBClass p = new DBClass();
     
@@ -27,15 +27,15 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
     
     public static int newsnum;
     
-    public static string listcontent1;
+    public string listcontent1;
     
-    public static string listcontent2;
+    public string listcontent2;
     
     public static string listcontent3;
     
     public static string listcontent4;
     
-    public static string fileurl;
+    public string fileurl;
     
     public static int timei = 5;
     
@@ -91,7 +91,7 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
             string keys = ds.Tables["sql"].Rows[0]["keywords"].ToString();
             // Stored keywords go in front of any text already in the content attribute.
             listcontent2 = listcontent1.Replace("content=\"", ("content=\"" + keys));
-            htmlcontent = (htmlcontent.Replace(listcontent1, listcontent2) + "....");
+            htmlcontent = htmlcontent.Replace(listcontent1, listcontent2);
         }
         //替换discription
         if ((htmlcontent.IndexOf("<meta name=\"description\"") > 0)) {
@@ -102,7 +102,7 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
             System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
             string dis = ds.Tables["sql"].Rows[0]["discription"].ToString();
             listcontent2 = listcontent1.Replace("content=\"", ("content=\"" + dis));
-            htmlcontent = (htmlcontent.Replace(listcontent1, listcontent2) + "....");
+            htmlcontent = htmlcontent.Replace(listcontent1, listcontent2);
         }
         //修改所有链接
         if ((htmlcontent.IndexOf("file=\"") > 0)) {
@@ -122,8 +122,7 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
                 string tr = htmlcontent.Substring(tc, ((htmlcontent.IndexOf("</include>", tcc) 
                                 + 10) 
                                 - tc));
-                // Without a file attribute, fileurl keeps its value from the previous pass or
-                // request, since the field is static.
+                // Without a file attribute, fileurl keeps its value from the previous pass.
                 if ((tr.IndexOf("file=\"") > 0)) {
                     int trc = tr.IndexOf("file=\"");
                     // The +6 skips the 6 characters of file=" so only the path is kept.

@@ -75,6 +75,9 @@ public partial class admin_addbook : System.Web.UI.Page
         }
         catch (Exception)
         {
+            // 读取失败：the update button goes, so an empty form can't be saved over the product.
+            Button2.Visible = false;
+            Response.Write("<script>alert('读取失败！')</script>");
         }
     }
 
@@ -153,7 +156,7 @@ public partial class admin_addbook : System.Web.UI.Page
         if (FileUpload1.PostedFile.ContentLength < 500000)
         {
             string name = FileUpload1.FileName;
-            string data = DateTime.Now.ToString("yyyyMMddhhmmss");
+            string data = DateTime.Now.ToString("yyyyMMddHHmmss");
             // Text after the last dot; a name with no dot yields the whole name.
             string fileType = name.Substring(name.LastIndexOf(".") + 1);
 

@@ -96,8 +96,8 @@ public partial class _Index : System.Web.UI.Page
                 //获取file
                 if (listcontent3.IndexOf("file=\"") > 0)
                 {
-                    int file1 = listcontent3.IndexOf("file=\"");
-                    fileurl = listcontent3.Substring(file1 + 6, listcontent3.IndexOf("\"", file1 + 6) - (file1 + 6));
+                    int fileindex = listcontent3.IndexOf("file=\"");
+                    fileurl = listcontent3.Substring(fileindex + 6, listcontent3.IndexOf("\"", fileindex + 6) - (fileindex + 6));
                 }
                 string includehost = siteurl + fileurl;//组合包含文件名
                 string includecontent = GetPage(includehost);//获取包含的内容
@@ -114,23 +114,23 @@ public partial class _Index : System.Web.UI.Page
     /// </summary>
     static string GetContent(string page, string type)
     {
-        int every = page.IndexOf("<div id=\"page-content\">", 0);
+        int start = page.IndexOf("<div id=\"page-content\">", 0);
 
-        int a = 0;
+        int end = 0;
 
-        a = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
+        end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
 
-        int i = a - every;
+        int length = end - start;
 
-        if (i < 0)
+        if (length < 0)
         {
-            i = -i;
+            length = -length;
         }
 
-        string htmldig = page.Substring(every, i);
+        string content = page.Substring(start, length);
 
 
-        return htmldig;
+        return content;
     }
 
 

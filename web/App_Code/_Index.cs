@@ -67,25 +67,25 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
         htmlcontent = getcontent.GetHtmlContent(htmlcontent);
         //替换title
         if ((htmlcontent.IndexOf("<title>") > 0)) {
-            int t = htmlcontent.IndexOf("<title");
-            int tc = (htmlcontent.IndexOf(">", t) + 1);
-            listcontent1 = htmlcontent.Substring(tc, (htmlcontent.IndexOf("</title>", tc) - tc));
+            int startindex = htmlcontent.IndexOf("<title");
+            int endindex = (htmlcontent.IndexOf(">", startindex) + 1);
+            listcontent1 = htmlcontent.Substring(endindex, (htmlcontent.IndexOf("</title>", endindex) - endindex));
             listcontent2 = " ";
-            // tr runs from "<title" through "</title>", and the +8 covers the 8 characters of
-            // "</title>".
-            string tr = htmlcontent.Substring(t, ((htmlcontent.IndexOf("</title>", t) + 8) 
-                            - t));
+            // element runs from "<title" through "</title>", and the +8 covers the 8 characters
+            // of "</title>".
+            string element = htmlcontent.Substring(startindex, ((htmlcontent.IndexOf("</title>", startindex) + 8) 
+                            - startindex));
             string sql = "select * from basicinfo where id=1";
             System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
             // Rows[0] throws when basicinfo holds no row with id 1.
             listcontent2 = ds.Tables["sql"].Rows[0]["title"].ToString();
-            htmlcontent = htmlcontent.Replace(tr, ("<title>" + (listcontent2 + "</title>")));
+            htmlcontent = htmlcontent.Replace(element, ("<title>" + (listcontent2 + "</title>")));
         }
         //替换keywords
         if ((htmlcontent.IndexOf("<meta name=\"keywords\"") > 0)) {
-            int t = htmlcontent.IndexOf("<meta name=\"keywords");
-            int tc = (htmlcontent.IndexOf(">", t) + 1);
-            listcontent1 = htmlcontent.Substring(t, (tc - t));
+            int startindex = htmlcontent.IndexOf("<meta name=\"keywords");
+            int endindex = (htmlcontent.IndexOf(">", startindex) + 1);
+            listcontent1 = htmlcontent.Substring(startindex, (endindex - startindex));
             string sql = "select * from basicinfo where id=1";
             System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
             string keys = ds.Tables["sql"].Rows[0]["keywords"].ToString();
@@ -95,9 +95,9 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
         }
         //替换discription
         if ((htmlcontent.IndexOf("<meta name=\"description\"") > 0)) {
-            int t = htmlcontent.IndexOf("<meta name=\"description");
-            int tc = (htmlcontent.IndexOf(">", t) + 1);
-            listcontent1 = htmlcontent.Substring(t, (tc - t));
+            int startindex = htmlcontent.IndexOf("<meta name=\"description");
+            int endindex = (htmlcontent.IndexOf(">", startindex) + 1);
+            listcontent1 = htmlcontent.Substring(startindex, (endindex - startindex));
             string sql = "select * from basicinfo where id=1";
             System.Data.DataSet ds = DBClass.GetTableData(sql, "sql");
             string dis = ds.Tables["sql"].Rows[0]["discription"].ToString();
@@ -114,24 +114,24 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
         //替换include内容
         for (int t = 0; (t < 5); t = (t + 1)) {
             if ((htmlcontent.IndexOf("<include") > 0)) {
-                int tc = htmlcontent.IndexOf("<include");
-                int tcc = (htmlcontent.IndexOf(">", tc) + 1);
-                listcontent1 = htmlcontent.Substring(tcc, (htmlcontent.IndexOf("</include>", tcc) - tcc));
+                int indstart = htmlcontent.IndexOf("<include");
+                int indend = (htmlcontent.IndexOf(">", indstart) + 1);
+                listcontent1 = htmlcontent.Substring(indend, (htmlcontent.IndexOf("</include>", indend) - indend));
                 listcontent2 = " ";
                 // The +10 covers the 10 characters of "</include>".
-                string tr = htmlcontent.Substring(tc, ((htmlcontent.IndexOf("</include>", tcc) 
+                string element = htmlcontent.Substring(indstart, ((htmlcontent.IndexOf("</include>", indend) 
                                 + 10) 
-                                - tc));
+                                - indstart));
                 // Without a file attribute, fileurl keeps its value from the previous pass.
-                if ((tr.IndexOf("file=\"") > 0)) {
-                    int trc = tr.IndexOf("file=\"");
+                if ((element.IndexOf("file=\"") > 0)) {
+                    int fileindex = element.IndexOf("file=\"");
                     // The +6 skips the 6 characters of file=" so only the path is kept.
-                    fileurl = tr.Substring((trc + 6), (tr.IndexOf("\"", (trc + 6)) - (trc + 6)));
+                    fileurl = element.Substring((fileindex + 6), (element.IndexOf("\"", (fileindex + 6)) - (fileindex + 6)));
                 }
                 string include = ReadSitePage(fileurl);
                 GetHtml getinclude = new GetHtml();
                 include = getinclude.GetHtmlContent(include);
-                htmlcontent = htmlcontent.Replace(tr, include);
+                htmlcontent = htmlcontent.Replace(element, include);
             }
         }
     }
@@ -140,11 +140,11 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
         int start = page.IndexOf("<div id=\"page-content\">", 0);
         int end = 0;
         end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
-        int lenth = (end - start);
-        if ((lenth < 0)) {
-            lenth = -lenth;
+        int length = (end - start);
+        if ((length < 0)) {
+            length = -length;
         }
-        string content = page.Substring(start, lenth);
+        string content = page.Substring(start, length);
         return content;
     }
     
@@ -157,9 +157,9 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
         System.Net.HttpWebResponse httpResponse = ((System.Net.HttpWebResponse)(httpRequest.GetResponse()));
         System.IO.Stream stream = httpResponse.GetResponseStream();
         // The response is always decoded as UTF-8, whatever charset the server sends.
-        System.IO.StreamReader dypage = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
-        string pstr = dypage.ReadToEnd();
-        dypage.Close();
+        System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
+        string pstr = reader.ReadToEnd();
+        reader.Close();
         httpResponse.Close();
         return pstr;
     }

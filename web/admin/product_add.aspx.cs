@@ -85,18 +85,18 @@ public partial class admin_addbook : System.Web.UI.Page
     {
 
 
-        string type;
+        string first;
         if (CheckBox1.Checked)
         {
-            type = "1";
+            first = "1";
         }
         else
         {
-            type = "0";
+            first = "0";
         }
 
         // Insert always uses today's date rather than the times box, and stores pid as parent_id.
-        string sql = "insert into product(type,parent_id,title,images,content,first,addtime)values(" + SqlNumber(DropDownList1.SelectedValue) + ",'" + pid + "','" + SqlText(title.Text) + "','" + SqlText(txtProImg.Text.ToString()) + "','" + SqlText(Request.Form["content1"]) + "','" + type + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "')";
+        string sql = "insert into product(type,parent_id,title,images,content,first,addtime)values(" + SqlNumber(DropDownList1.SelectedValue) + ",'" + pid + "','" + SqlText(title.Text) + "','" + SqlText(txtProImg.Text.ToString()) + "','" + SqlText(Request.Form["content1"]) + "','" + first + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "')";
         if (DBClass.OperatorCommand(sql) == true)
         {
             Response.Write("<script>alert('添加成功！');this.location.href='productlist.aspx?pid=" + pid + "'</script>");
@@ -120,17 +120,17 @@ public partial class admin_addbook : System.Web.UI.Page
 
 
 
-        string type;
+        string first;
         if (CheckBox1.Checked)
         {
-            type = "1";
+            first = "1";
         }
         else
         {
-            type = "0";
+            first = "0";
         }
         // Update leaves parent_id unchanged and takes addtime from the edited times box.
-        string sql = "update product set  type=" + SqlNumber(DropDownList1.SelectedValue) + ",  title='" + SqlText(title.Text) + "',images='" + SqlText(txtProImg.Text.ToString()) + "',content='" + SqlText(Request.Form["content1"]) + "', first=" + type + ",addtime='" + SqlText(times.Text.Trim()) + "'" +
+        string sql = "update product set  type=" + SqlNumber(DropDownList1.SelectedValue) + ",  title='" + SqlText(title.Text) + "',images='" + SqlText(txtProImg.Text.ToString()) + "',content='" + SqlText(Request.Form["content1"]) + "', first=" + first + ",addtime='" + SqlText(times.Text.Trim()) + "'" +
               "where id=" + SqlNumber(Request.QueryString["id"].ToString()) + " ";
 
         if (DBClass.OperatorCommand(sql) == true)
@@ -156,7 +156,7 @@ public partial class admin_addbook : System.Web.UI.Page
         if (FileUpload1.PostedFile.ContentLength < 500000)
         {
             string name = FileUpload1.FileName;
-            string data = DateTime.Now.ToString("yyyyMMddHHmmss");
+            string timestamp = DateTime.Now.ToString("yyyyMMddHHmmss");
             // Text after the last dot; a name with no dot yields the whole name.
             string fileType = name.Substring(name.LastIndexOf(".") + 1);
 
@@ -164,9 +164,9 @@ public partial class admin_addbook : System.Web.UI.Page
             // is refused.
             if (fileType == "bmp" || fileType == "jpg" || fileType == "gif" || fileType == "JPG" || fileType == "BMP" || fileType == "GIF" || fileType == "png" || fileType == "PNG")
             {
-                FileUpload1.SaveAs(Server.MapPath("/UpImg") + "/" + data + "." + fileType);
+                FileUpload1.SaveAs(Server.MapPath("/UpImg") + "/" + timestamp + "." + fileType);
                 // Stored path is relative to the site root, with no leading slash.
-                txtProImg.Text = "UpImg/" + data + "." + fileType;
+                txtProImg.Text = "UpImg/" + timestamp + "." + fileType;
 
             }
             else

@@ -56,9 +56,9 @@ public partial class _Index : System.Web.UI.Page
         // The site's own address and port, not the Host header that the request names.
         string siteurl = new UriBuilder(Request.Url.Scheme, Request.ServerVariables["LOCAL_ADDR"], Request.Url.Port).Uri.GetLeftPart(UriPartial.Authority);
         string host = siteurl + "/" + templatename + "/alist.html";
-        if (Request.QueryString["sid"] != null && Request.QueryString["sid"].ToString() != "")
+        if (Request.QueryString["sid"] != null && Request.QueryString["sid"] != "")
         {
-            string templatehost = siteurl + "/" + templatename + "/" + Request.QueryString["sid"].ToString() + ".html";
+            string templatehost = siteurl + "/" + templatename + "/" + Request.QueryString["sid"] + ".html";
             Uri templateuri;
             if (Uri.TryCreate(templatehost, UriKind.Absolute, out templateuri) && IsTemplatePage(templateuri, "/" + templatename + "/"))
             {
@@ -116,9 +116,7 @@ public partial class _Index : System.Web.UI.Page
     {
         int start = page.IndexOf("<div id=\"page-content\">", 0);
 
-        int end = 0;
-
-        end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
+        int end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
 
         int length = end - start;
 
@@ -154,7 +152,7 @@ public partial class _Index : System.Web.UI.Page
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
         HttpWebResponse response = (HttpWebResponse)request.GetResponse();
         Stream stream = response.GetResponseStream();
-        StreamReader sr = new StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
+        StreamReader sr = new StreamReader(stream, Encoding.UTF8);
         string str = sr.ReadToEnd();
         sr.Close();
         response.Close();

@@ -138,8 +138,7 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
     
     private static string GetContent(string page, string type) {
         int start = page.IndexOf("<div id=\"page-content\">", 0);
-        int end = 0;
-        end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
+        int end = page.IndexOf("<div id=\"js_pc_qr_code\" class=\"qr_code_pc_outer\" ", 0);
         int length = (end - start);
         if ((length < 0)) {
             length = -length;
@@ -157,7 +156,7 @@ public class _Index : global::System.Web.UI.Page, global::System.Web.SessionStat
         System.Net.HttpWebResponse httpResponse = ((System.Net.HttpWebResponse)(httpRequest.GetResponse()));
         System.IO.Stream stream = httpResponse.GetResponseStream();
         // The response is always decoded as UTF-8, whatever charset the server sends.
-        System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding("utf-8"));
+        System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.UTF8);
         string pstr = reader.ReadToEnd();
         reader.Close();
         httpResponse.Close();

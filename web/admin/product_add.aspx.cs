@@ -16,9 +16,9 @@ public partial class admin_addbook : System.Web.UI.Page
     protected void Page_Load(object sender, EventArgs e)
     {
         // pid stays 0 when the query string has no pid or an empty one.
-        if (Request.QueryString["pid"] != null && Request.QueryString["pid"].ToString() != "")
+        if (Request.QueryString["pid"] != null && Request.QueryString["pid"] != "")
         {
-            pid = Convert.ToInt32(Request.QueryString["pid"].ToString());
+            pid = Convert.ToInt32(Request.QueryString["pid"]);
         }
         //判断登录状态
         AdminCs.CheckLoginState();
@@ -37,7 +37,7 @@ public partial class admin_addbook : System.Web.UI.Page
                     Button1.Visible = false;
                     Button2.Visible = true;
                     //修改情况
-                    string sql = "select * from product where id=" + SqlNumber(Request.QueryString["id"].ToString()) + "";
+                    string sql = "select * from product where id=" + SqlNumber(Request.QueryString["id"]);
                     DataSet myds = DBClass.GetTableData(sql, "sql");
                     //重新赋值
                     if (myds.Tables["sql"].Rows.Count > 0)
@@ -50,7 +50,6 @@ public partial class admin_addbook : System.Web.UI.Page
                         content1.InnerHtml = myds.Tables["sql"].Rows[0]["content"].ToString();
 
                         txtProImg.Text = myds.Tables["sql"].Rows[0]["images"].ToString();
-                        times.Text = myds.Tables["sql"].Rows[0]["addtime"].ToString();
                         // Only a stored "1" checks the featured box.
                         if (myds.Tables["sql"].Rows[0]["first"].ToString() == "1")
                         {
@@ -96,7 +95,7 @@ public partial class admin_addbook : System.Web.UI.Page
         }
 
         // Insert always uses today's date rather than the times box, and stores pid as parent_id.
-        string sql = "insert into product(type,parent_id,title,images,content,first,addtime)values(" + SqlNumber(DropDownList1.SelectedValue) + ",'" + pid + "','" + SqlText(title.Text) + "','" + SqlText(txtProImg.Text.ToString()) + "','" + SqlText(Request.Form["content1"]) + "','" + first + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "')";
+        string sql = "insert into product(type,parent_id,title,images,content,first,addtime)values(" + SqlNumber(DropDownList1.SelectedValue) + ",'" + pid + "','" + SqlText(title.Text) + "','" + SqlText(txtProImg.Text) + "','" + SqlText(Request.Form["content1"]) + "','" + first + "','" + DateTime.Now.ToString("yyyy-MM-dd") + "')";
         if (DBClass.OperatorCommand(sql) == true)
         {
             Response.Write("<script>alert('添加成功！');this.location.href='productlist.aspx?pid=" + pid + "'</script>");
@@ -130,7 +129,7 @@ public partial class admin_addbook : System.Web.UI.Page
             first = "0";
         }
         // Update leaves parent_id unchanged and takes addtime from the edited times box.
-        string sql = "update product set  type=" + SqlNumber(DropDownList1.SelectedValue) + ",  title='" + SqlText(title.Text) + "',images='" + SqlText(txtProImg.Text.ToString()) + "',content='" + SqlText(Request.Form["content1"]) + "', first=" + first + ",addtime='" + SqlText(times.Text.Trim()) + "'" +
+        string sql = "update product set  type=" + SqlNumber(DropDownList1.SelectedValue) + ",  title='" + SqlText(title.Text) + "',images='" + SqlText(txtProImg.Text) + "',content='" + SqlText(Request.Form["content1"]) + "', first=" + first + ",addtime='" + SqlText(times.Text.Trim()) + "'" +
               "where id=" + SqlNumber(Request.QueryString["id"].ToString()) + " ";
 
         if (DBClass.OperatorCommand(sql) == true)

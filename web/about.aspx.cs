@@ -161,14 +161,14 @@ public partial class _Index : System.Web.UI.Page
     }
     public string GetNewContent(string htmlStr)
     {
-        string htmlStr2 = htmlStr;
+        string strOutput = htmlStr;
 
         Regex regex = new Regex("<[^>]*[>]?", RegexOptions.IgnoreCase);
 
-        if (regex.IsMatch(htmlStr2))
+        if (regex.IsMatch(strOutput))
         {
-            htmlStr2 = regex.Replace(htmlStr2, "");
+            strOutput = regex.Replace(strOutput, "");
         }
-        return htmlStr2;
+        return strOutput;
     }
 }
